@@ -3,11 +3,12 @@ using System.IO;
 
 namespace DSShared {
     public static partial class LogFile {
+        private static string AppendPath;
         public static void SetLogFilePath(string path, bool append = false) {
             if (path == null) {
-                AppendPath = Directory.GetCurrentDirectory() + @"\dsdecmp-log.txt";
+                AppendPath = Path.Combine(Directory.GetCurrentDirectory(), "dsdecmp-log.txt");
             } else if (Directory.Exists(path)) {
-                AppendPath = path + @"\dsdecmp-log.txt";
+                AppendPath = Path.Combine(path, "dsdecmp-log.txt");
             } else {
                 AppendPath = path;
             }
@@ -23,10 +24,9 @@ namespace DSShared {
         }
 
         public static void WriteLine(string line) {
-            // Stays null if the failure comes before the timestamp, so the fallback line then
-            // starts with just " | ".
             string text = null;
             try {
+                text = DateTime.Now.ToString();
                 // A missing log file sends logging back to dsdecmp-log.txt in the working folder,
                 // which is recreated empty.
                 if (!File.Exists(AppendPath)) {
@@ -34,7 +34,6 @@ namespace DSShared {
                 }
                 using (FileStream stream = File.Open(AppendPath, FileMode.Append, FileAccess.Write)) {
                     using (StreamWriter writer = new StreamWriter(stream)) {
-                        text = DateTime.Now.ToString();
                         writer.WriteLine(text + " | " + line);
                     }
                 }
@@ -61,7 +60,7 @@ namespace DSShared {
                             Console.WriteLine("wrote log to " + AppendPath);
                             writer2.WriteLine(text + " | " + line);
                             // Records the previous path so the earlier entries can still be found.
-                            writer2.Write("Old Log Path was: " + oldLog);
+                            writer2.WriteLine("Old Log Path was: " + oldLog);
                         }
                     }
                 } catch (Exception) {

@@ -6,6 +6,7 @@ using Xunit;
 namespace DSShared.Tests {
     public class LogFileTests {
         private readonly string folder = Directory.CreateTempSubdirectory().FullName;
+        private string file => Path.Combine(folder, "a.txt");
 
         private static void AssertEntry(string entry, string line) {
             string[] parts = entry.Split(" | ");
@@ -15,7 +16,6 @@ namespace DSShared.Tests {
 
         [Fact]
         public void SetLogFilePathKeepsContentOnlyWhenAppendingAndPutsTheLogInsideAFolder() {
-            string file = Path.Combine(folder, "a.txt");
             File.WriteAllText(file, "old\n");
             LogFile.SetLogFilePath(file, true);
             Assert.Equal("old\n", File.ReadAllText(file));
@@ -27,7 +27,6 @@ namespace DSShared.Tests {
 
         [Fact]
         public void WriteLineAddsTimedLinesInOrder() {
-            string file = Path.Combine(folder, "a.txt");
             LogFile.SetLogFilePath(file);
             LogFile.WriteLine("one");
             LogFile.WriteLine("two");
@@ -39,7 +38,6 @@ namespace DSShared.Tests {
 
         [Fact]
         public void WriteLineFallsBackToTheWorkingFolderWhenTheLogIsDeleted() {
-            string file = Path.Combine(folder, "a.txt");
             LogFile.SetLogFilePath(file);
             File.Delete(file);
             string working = Directory.GetCurrentDirectory();
@@ -54,7 +52,6 @@ namespace DSShared.Tests {
 
         [Fact]
         public void WriteLineMovesToANewFileBesideALockedLog() {
-            string file = Path.Combine(folder, "a.txt");
             LogFile.SetLogFilePath(file);
             using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None)) {
                 LogFile.WriteLine("locked");

@@ -44,10 +44,10 @@ namespace DSShared {
                 for (int i = 0; File.Exists(AppendPath) && i < 100; i++) {
                     try {
                         // Drops the last four characters as the extension, so "a.txt" becomes
-                        // "a*.txt" on the first pass.
+                        // "a_.txt" on the first pass.
                         AppendPath = AppendPath.Remove(AppendPath.Length - 4, 4);
                         if (i == 0) {
-                            AppendPath += "*";
+                            AppendPath += "_";
                         }
                         AppendPath += ".txt";
                     } catch (Exception) {

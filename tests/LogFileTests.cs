@@ -57,7 +57,7 @@ namespace DSShared.Tests {
                 LogFile.WriteLine("locked");
             }
             LogFile.WriteLine("after");
-            string[] lines = File.ReadAllLines(Path.Combine(folder, "a*.txt"));
+            string[] lines = File.ReadAllLines(Path.Combine(folder, "a_.txt"));
             Assert.Equal(3, lines.Length);
             AssertEntry(lines[0], "locked");
             Assert.Equal("Old Log Path was: " + file, lines[1]);
